@@ -1,0 +1,3 @@
+namespace PublisherBackend.LinksGenerator;
+
+public sealed record AssemblyMarker;
