@@ -23,9 +23,9 @@ public class GroupMapper
             entity.CreatedAt,
             entity.UpdatedAt,
 
-            createdBy: entity.CreatedBy,
-            updatedBy: entity.UpdatedBy,
-            parameters: [
+            CreatedBy: entity.CreatedBy,
+            UpdatedBy: entity.UpdatedBy,
+            GroupParameters: [
                 .. entity
                 .GroupParameters
                 .OrderByDescending(x => x.CreatedAt)

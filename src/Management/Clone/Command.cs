@@ -2,11 +2,8 @@ namespace PublisherBackend.LinksGenerator.Group.Management.Clone;
 
 using System;
 using MediatR;
-using Contracts.Versions;
 using Core.Contracts;
 using Core.Exceptions;
-using Storage.EntityFrameworkCore.Group;
-using Models;
 using Microsoft.EntityFrameworkCore;
 
 /// <summary> Модель для сервиса обработки команд для клонирования группы. </summary>
@@ -16,4 +13,4 @@ using Microsoft.EntityFrameworkCore;
 public sealed record Command(
     Guid PublisherId,
     Guid GroupId,
-    string CreatedBy) : IRequest<Models.Group>;
+    string CreatedBy) : IRequest<Group>;

@@ -7,9 +7,9 @@ using PublisherBackend.LinksGenerator.Storage;
 namespace PublisherBackend.LinksGenerator.Group.Management.Clone;
 
 public sealed class CommandHandler(LinksGeneratorDbContext dbContext, IMediator mediator)
-    : IRequestHandler<Command, Common.Dtos.Group>
+    : IRequestHandler<Command, Group>
 {
-    public async Task<Common.Dtos.Group> Handle(Command request, CancellationToken cancellationToken)
+    public async Task<Group> Handle(Command request, CancellationToken cancellationToken)
     {
         var groupToClone = await dbContext.Groups
                                .AsNoTracking()

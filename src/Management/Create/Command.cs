@@ -2,11 +2,8 @@ namespace PublisherBackend.LinksGenerator.Group.Management.Create;
 
 using System;
 using MediatR;
-using Contracts.Versions;
 using Core.Contracts;
 using Core.Exceptions;
-using Storage.EntityFrameworkCore.Group;
-using Models;
 using Microsoft.EntityFrameworkCore;
 
 /// <summary> Модель для сервиса обработки команд для создания группы. </summary>
@@ -16,4 +13,4 @@ using Microsoft.EntityFrameworkCore;
 public sealed record Command(
     Guid PublisherId,
     string Name,
-    string CreatedBy) : IRequest<Models.Group>;
+    string CreatedBy) : IRequest<Group>;

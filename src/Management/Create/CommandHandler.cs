@@ -7,9 +7,9 @@ using PublisherBackend.LinksGenerator.Storage;
 namespace PublisherBackend.LinksGenerator.Group.Management.Create;
 
 public sealed class CommandHandler(LinksGeneratorDbContext dbContext, IMediator mediator)
-    : IRequestHandler<Command, Common.Dtos.Group>
+    : IRequestHandler<Command, Group>
 {
-    public async Task<Common.Dtos.Group> Handle(Command request, CancellationToken cancellationToken)
+    public async Task<Group> Handle(Command request, CancellationToken cancellationToken)
     {
         // Runs before anything is added to the context, so a failed rule saves nothing.
         await new Validator(dbContext).ValidateAndThrowAsync(request, cancellationToken);

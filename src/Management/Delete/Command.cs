@@ -2,11 +2,8 @@ namespace PublisherBackend.LinksGenerator.Group.Management.Delete;
 
 using System;
 using MediatR;
-using Contracts.Versions;
 using Core.Contracts;
 using Core.Exceptions;
-using Storage.EntityFrameworkCore.Group;
-using Models;
 using Microsoft.EntityFrameworkCore;
 
 /// <summary> Модель для сервиса обработки команд на удаление группы. </summary>

@@ -6,9 +6,9 @@ using PublisherBackend.LinksGenerator.Storage;
 
 namespace PublisherBackend.LinksGenerator.Group.Management.Get;
 
-public sealed class QueryHandler(LinksGeneratorDbContext dbContext) : IRequestHandler<Query, Common.Dtos.Group>
+public sealed class QueryHandler(LinksGeneratorDbContext dbContext) : IRequestHandler<Query, Group>
 {
-    public async Task<Common.Dtos.Group> Handle(Query request, CancellationToken cancellationToken)
+    public async Task<Group> Handle(Query request, CancellationToken cancellationToken)
     {
         // Filtered include loads only parameters whose DeletedAt is null; matching on both id and
         // publisher makes another publisher's group look like it does not exist.

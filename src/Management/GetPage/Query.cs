@@ -71,7 +71,7 @@ public sealed class QueryHandler(LinksGeneratorDbContext dbContext) : IRequestHa
             Id: x.Id, 
             Name: x.Name,
             Code: x.Code,
-            GroupParameters: x.GroupParameters.Count(gp => gp.DeletedAt == null),
+            ParametersCount: x.GroupParameters.Count(gp => gp.DeletedAt == null),
             CreatedAt: x.CreatedAt,
             UpdatedAt: x.UpdatedAt)
         ).ToListAsync(cancellationToken);

@@ -1,0 +1,7 @@
+namespace Core.Contracts;
+
+public enum SortDirectionType
+{
+    Ascending,
+    Descending
+}
