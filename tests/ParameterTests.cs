@@ -1,4 +1,5 @@
 using Core.Exceptions;
+using Groups = PublisherBackend.LinksGenerator.Group.Management;
 using Parameters = PublisherBackend.LinksGenerator.Group.Parameter.Management;
 using Retrieve = PublisherBackend.LinksGenerator.Contracts.QueryParameters.RetrieveQueryStringByCode;
 
@@ -18,10 +19,11 @@ public sealed class ParameterTests : HandlerTests
     }
 
     [Fact]
-    public async Task Update_ReplacesParameterWithNewRow()
+    public async Task Update_ReplacesParameterWithNewRowWhileAnotherGroupHoldsTheKey()
     {
-        var group = await CreateGroup("Promo");
+        var group = await CreateGroup($"Promo {Guid.NewGuid()}");
         var parameter = await AddParameter(group, "utm_source", "mail");
+        await Send(new Groups.Clone.Command(PublisherId, group.Id, "cloner"));
 
         var result = await Send(new Parameters.Update.Command(parameter.Id, group.Id, PublisherId, "utm_source", "newsletter", "editor"));
 
@@ -72,6 +74,7 @@ public sealed class ParameterTests : HandlerTests
         await AssertRefused(new Parameters.Create.Command(group.Id, PublisherId, "utm_term", new string('v', 301), "tester"), "Value", "tooLong");
         await AssertRefused(new Parameters.Create.Command(group.Id, Guid.NewGuid(), "utm_term", "v", "tester"), "GroupId", "invalid");
         await AssertRefused(new Parameters.Update.Command(medium.Id, group.Id, PublisherId, "utm_medium", "", "editor"), "Value", "missing");
+        await AssertRefused(new Parameters.Update.Command(medium.Id, group.Id, PublisherId, "utm_source", "v", "editor"), "Key", "duplicate");
         Assert.Equal("utm_source", (await AddParameter(other, "utm_source")).Key);
     }
 
