@@ -1,5 +1,6 @@
 using Core.Exceptions;
 using Groups = PublisherBackend.LinksGenerator.Group.Management;
+using Parameters = PublisherBackend.LinksGenerator.Group.Parameter.Management;
 using Retrieve = PublisherBackend.LinksGenerator.Contracts.QueryParameters.RetrieveQueryStringByCode;
 
 namespace PublisherBackend.LinksGenerator.Tests;
@@ -59,7 +60,7 @@ public sealed class GroupTests : HandlerTests
         var group = await CreateGroup(name);
         var deleted = await AddParameter(group, "utm_source", "mail");
         await AddParameter(group, "utm_medium", "email");
-        await Send(new PublisherBackend.LinksGenerator.Group.Parameter.Management.Delete.Command(deleted.Id, PublisherId, "editor"));
+        await Send(new Parameters.Delete.Command(deleted.Id, PublisherId, "editor"));
         var clone = new Groups.Clone.Command(PublisherId, group.Id, "cloner");
 
         var first = await Send(clone);
