@@ -39,6 +39,8 @@ public sealed class ParameterTests : HandlerTests
         var parameter = await AddParameter(group, "utm_source");
         var delete = new Parameters.Delete.Command(parameter.Id, PublisherId, "editor");
 
+        await Assert.ThrowsAsync<NotFoundException>(() => Send(delete with { PublisherId = Guid.NewGuid() }));
+        Assert.Single((await Get(group)).GroupParameters);
         await Send(delete);
 
         Assert.Empty((await Get(group)).GroupParameters);
@@ -74,7 +76,7 @@ public sealed class ParameterTests : HandlerTests
         await AssertRefused(new Parameters.Create.Command(group.Id, PublisherId, "utm_term", new string('v', 301), "tester"), "Value", "tooLong");
         await AssertRefused(new Parameters.Create.Command(group.Id, Guid.NewGuid(), "utm_term", "v", "tester"), "GroupId", "invalid");
         await AssertRefused(new Parameters.Update.Command(medium.Id, group.Id, PublisherId, "utm_medium", "", "editor"), "Value", "missing");
-        await AssertRefused(new Parameters.Update.Command(medium.Id, group.Id, PublisherId, "utm_source", "v", "editor"), "Key", "duplicate");
+        await AssertRefused(new Parameters.Update.Command(medium.Id, group.Id, PublisherId, " utm_source ", "v", "editor"), "Key", "duplicate");
         Assert.Equal("utm_source", (await AddParameter(other, "utm_source")).Key);
     }
 

@@ -46,14 +46,14 @@ public sealed class QueryHandler(LinksGeneratorDbContext dbContext) : IRequestHa
         
         if (!string.IsNullOrWhiteSpace(request.NameStartsWith))
         {
-            // ILike makes the prefix match case-insensitive; input of only whitespace adds no
-            // filter.
-            q = q.Where(x => EF.Functions.ILike(x.Name, $"{request.NameStartsWith.Trim()}%"));
+            // ILike makes the prefix match case-insensitive; %, _ and \ in the input are escaped,
+            // so they match only themselves. Input of only whitespace adds no filter.
+            q = q.Where(x => EF.Functions.ILike(x.Name, $"{request.NameStartsWith.Trim().Replace(@"\", @"\\").Replace("%", @"\%").Replace("_", @"\_")}%", @"\"));
         }
         
         if (!string.IsNullOrWhiteSpace(request.Code))
         {
-            q = q.Where(x => EF.Functions.ILike(x.Code, $"{request.Code.Trim()}%"));
+            q = q.Where(x => EF.Functions.ILike(x.Code, $"{request.Code.Trim().Replace(@"\", @"\\").Replace("%", @"\%").Replace("_", @"\_")}%", @"\"));
         }
         
         // Counted before ordering and paging, so the total covers every match, not just this page.

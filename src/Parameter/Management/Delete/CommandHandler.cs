@@ -12,7 +12,7 @@ public sealed class CommandHandler(LinksGeneratorDbContext dbContext) : AsyncReq
     {
         var entity = await dbContext.GroupParameters
                          .NotDeleted()
-                         .FirstOrDefaultAsync(x => x.Id == request.Id, cancellationToken);
+                         .FirstOrDefaultAsync(x => x.Id == request.Id && x.Group.PublisherId == request.PublisherId, cancellationToken);
         
         if (entity is null)
             throw new NotFoundException();

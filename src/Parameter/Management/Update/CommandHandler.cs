@@ -57,7 +57,7 @@ public sealed class CommandHandler(LinksGeneratorDbContext dbContext) : IRequest
                     return await dbContext.GroupParameters
                         .AsNoTracking()
                         .NotDeleted()
-                        .AnyAsync(x => x.Key == key && x.Id != request.Id && x.GroupId == request.GroupId, ct) is false;
+                        .AnyAsync(x => x.Key == key.Trim() && x.Id != request.Id && x.GroupId == request.GroupId, ct) is false;
                 }).WithMessage("duplicate");
 
             RuleFor(x => x.Value)
