@@ -39,6 +39,10 @@ public sealed class QueryHandler(LinksGeneratorDbContext dbContext) : IRequestHa
 {
     private LinksGeneratorDbContext db = dbContext;
 
+    // Escapes \, % and _ so that ILike with "\" as its escape character matches them literally.
+    private static string EscapeLike(string text) =>
+        text.Replace(@"\", @"\\").Replace("%", @"\%").Replace("_", @"\_");
+
     public async Task<IPageableReadOnlyCollection<ResultElement>> Handle(Query request, CancellationToken cancellationToken)
     {
         // prepare query
@@ -48,12 +52,12 @@ public sealed class QueryHandler(LinksGeneratorDbContext dbContext) : IRequestHa
         {
             // ILike makes the prefix match case-insensitive; %, _ and \ in the input are escaped,
             // so they match only themselves. Input of only whitespace adds no filter.
-            q = q.Where(x => EF.Functions.ILike(x.Name, $"{request.NameStartsWith.Trim().Replace(@"\", @"\\").Replace("%", @"\%").Replace("_", @"\_")}%", @"\"));
+            q = q.Where(x => EF.Functions.ILike(x.Name, $"{EscapeLike(request.NameStartsWith.Trim())}%", @"\"));
         }
         
         if (!string.IsNullOrWhiteSpace(request.Code))
         {
-            q = q.Where(x => EF.Functions.ILike(x.Code, $"{request.Code.Trim().Replace(@"\", @"\\").Replace("%", @"\%").Replace("_", @"\_")}%", @"\"));
+            q = q.Where(x => EF.Functions.ILike(x.Code, $"{EscapeLike(request.Code.Trim())}%", @"\"));
         }
         
         // Counted before ordering and paging, so the total covers every match, not just this page.
