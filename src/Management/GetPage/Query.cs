@@ -37,8 +37,6 @@ public class Query : IRequest<IPageableReadOnlyCollection<ResultElement>>, IPage
 /// </summary>
 public sealed class QueryHandler(LinksGeneratorDbContext dbContext) : IRequestHandler<Query, IPageableReadOnlyCollection<ResultElement>>
 {
-    private LinksGeneratorDbContext db = dbContext;
-
     // Escapes \, % and _ so that ILike with "\" as its escape character matches them literally.
     private static string EscapeLike(string text) =>
         text.Replace(@"\", @"\\").Replace("%", @"\%").Replace("_", @"\_");
@@ -46,7 +44,7 @@ public sealed class QueryHandler(LinksGeneratorDbContext dbContext) : IRequestHa
     public async Task<IPageableReadOnlyCollection<ResultElement>> Handle(Query request, CancellationToken cancellationToken)
     {
         // prepare query
-        var q = db.Groups.AsNoTracking().NotDeleted().Where(x => x.PublisherId == request.PublisherId);
+        var q = dbContext.Groups.AsNoTracking().NotDeleted().Where(x => x.PublisherId == request.PublisherId);
         
         if (!string.IsNullOrWhiteSpace(request.NameStartsWith))
         {

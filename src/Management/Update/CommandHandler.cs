@@ -19,17 +19,14 @@ namespace PublisherBackend.LinksGenerator.Group.Management.Update;
 /// </summary>
 public sealed class CommandHandler(LinksGeneratorDbContext dbContext, IMediator mediator) : IRequestHandler<Command, Group>
 {
-    private LinksGeneratorDbContext _dbContext = dbContext;
-    private IMediator _mediator = mediator;
-
     public async Task<Group> Handle(Command request, CancellationToken cancellationToken)
     {
         // validate
-        await new CommandHandler.Validator(_dbContext).ValidateAndThrowAsync(request, cancellationToken);
+        await new Validator(dbContext).ValidateAndThrowAsync(request, cancellationToken);
 
         // Filtering on PublisherId too means another publisher's group id yields NotFound rather
         // than being renamed.
-        var entity = await (_dbContext.Groups.NotDeleted()
+        var entity = await (dbContext.Groups.NotDeleted()
                            .FirstOrDefaultAsync(x => x.Id == request.Id && x.PublisherId == request.PublisherId, cancellationToken))
                      ?? throw new NotFoundException();
 
@@ -42,10 +39,10 @@ public sealed class CommandHandler(LinksGeneratorDbContext dbContext, IMediator 
         entity.UpdatedAt = now;
         entity.UpdatedBy = request.UpdatedBy;
 
-        await _dbContext.SaveChangesAsync(cancellationToken);
+        await dbContext.SaveChangesAsync(cancellationToken);
 
         // Runs only after the save, so the query sees the new name.
-        return await _mediator.Send(new Query(entity.Id, entity.PublisherId), default);
+        return await mediator.Send(new Query(entity.Id, entity.PublisherId), default);
     }
 
     private class Validator : AbstractValidator<Command>

@@ -12,13 +12,11 @@ namespace PublisherBackend.LinksGenerator.Group.Parameter.Management.Create;
 /// </summary>
 public sealed class CommandHandler(LinksGeneratorDbContext dbContext) : IRequestHandler<Command, GroupParameter>
 {
-    private readonly LinksGeneratorDbContext _dbContext = dbContext;
-
     public async Task<GroupParameter> Handle(Command request, CancellationToken cancellationToken)
     {
         // Validation runs first so ownership, the per-group limit and key uniqueness are checked
         // before the entity is added.
-        await new Validator(_dbContext).ValidateAndThrowAsync(request, cancellationToken);
+        await new Validator(dbContext).ValidateAndThrowAsync(request, cancellationToken);
 
         // One timestamp for both fields, so a new row has CreatedAt equal to UpdatedAt.
         var now = DateTime.UtcNow;
@@ -34,8 +32,8 @@ public sealed class CommandHandler(LinksGeneratorDbContext dbContext) : IRequest
             CreatedBy = request.CreatedBy,
             UpdatedBy = request.CreatedBy
         };
-        _dbContext.GroupParameters.Add(newEntity);
-        await _dbContext.SaveChangesAsync(cancellationToken);
+        dbContext.GroupParameters.Add(newEntity);
+        await dbContext.SaveChangesAsync(cancellationToken);
         return GroupParameterMapper.Map(newEntity);
     }
 
