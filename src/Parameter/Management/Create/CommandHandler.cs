@@ -46,10 +46,9 @@ public sealed class CommandHandler(LinksGeneratorDbContext dbContext) : IRequest
                 .NotEmpty().WithMessage("missing")
                 .MustAsync(async (Command request, Guid x, CancellationToken ct) =>
                 {
-                    var row = await dbContext.Groups.NotDeleted()
+                    return await dbContext.Groups.NotDeleted()
                         .AsNoTracking()
                         .AnyAsync(g => g.Id == x && g.PublisherId == request.PublisherId, ct);
-                    return row;
                 }).WithMessage("invalid")
                 .MustAsync(async (Command request, Guid x, CancellationToken ct) =>
                 {
@@ -69,10 +68,9 @@ public sealed class CommandHandler(LinksGeneratorDbContext dbContext) : IRequest
                     // Length limits apply to the untrimmed key, but uniqueness compares the
                     // trimmed key among live parameters of the same group.
                     var trimmedKey = key.Trim();
-                    var isUnique = !await dbContext.GroupParameters.NotDeleted()
+                    return !await dbContext.GroupParameters.NotDeleted()
                         .AsNoTracking()
                         .AnyAsync(x => x.Key == trimmedKey && x.GroupId == request.GroupId, ct);
-                    return isUnique;
                 }).WithMessage("duplicate");
             RuleFor(x => x.Value)
                 .Cascade(CascadeMode.Stop)
